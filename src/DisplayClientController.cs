@@ -198,9 +198,10 @@ namespace AutoFocusConfigurator
             _annotationLayer = null;
 
             // Rebuilding the layers keeps every field non-null after a clear, so later calls such
-            // as ShowImage and Annotate still work; the mouse and key bindings are not set again
-            // here.
+            // as ShowImage and Annotate still work; the mouse and key bindings are set again on the
+            // new layers.
             InitLayers();
+            InitMouseButtonsAndKeys();
         }
 
         public void Annotate(int x, int y, string text)

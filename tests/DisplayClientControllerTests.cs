@@ -67,7 +67,7 @@ namespace AutoFocusConfigurator.Tests
         }
 
         [Fact]
-        public void ClearAllResetsZoomAndReplacesTheLayers()
+        public void ClearAllResetsZoomAndReplacesAndRebindsTheLayers()
         {
             var controller = new DisplayClientController(_control);
             controller.Annotate(1, 1, "old");
@@ -83,6 +83,8 @@ namespace AutoFocusConfigurator.Tests
             var annotations = (SimpleGraphicsLayer)_control.Layers[3];
             Assert.True(annotations.Hidden);
             Assert.Empty(annotations.Texts);
+            Assert.All(_control.MouseBindings.Values, binding => Assert.Contains(binding.Layer, _control.Layers));
+            Assert.All(_control.HotKeys.Values, binding => Assert.Contains(binding.Layer, _control.Layers));
         }
 
         [Fact]
