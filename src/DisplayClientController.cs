@@ -192,6 +192,10 @@ namespace AutoFocusConfigurator
             _axLayerManager.Remove(_zoomLayer);
             _axLayerManager.Remove(_imageLayer);
             _axLayerManager.Remove(_annotationLayer);
+            _LUTLayer.Dispose();
+            _zoomLayer.Dispose();
+            _imageLayer.Dispose();
+            _annotationLayer.Dispose();
             _imageLayer = null;
             _zoomLayer = null;
             _LUTLayer = null;
