@@ -214,17 +214,14 @@ namespace AutoFocusConfigurator
             _annotationLayer.Hidden = false;
         }
 
-        /// <summary>
-        /// The colour parameter named for a circle sets the colour of the front text.
-        /// </summary>
         private static void DrawShadowedText(SimpleGraphicsLayer layerToDrawOn, int coordX, int coordY, 
-            string text, Color circleColor, Color shadowColor)
+            string text, Color textColor, Color shadowColor)
         {
             // The shadow is drawn first, one pixel right and down, so the coloured text drawn
             // after it lies on top; swapping the two calls would hide the text behind its shadow.
             layerToDrawOn.LineColor = shadowColor;
             layerToDrawOn.Text(coordX + 1, coordY + 1, text);
-            layerToDrawOn.LineColor = circleColor;
+            layerToDrawOn.LineColor = textColor;
             layerToDrawOn.Text(coordX, coordY, text);
         }
     }
